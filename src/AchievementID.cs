@@ -1,0 +1,6 @@
+public enum AchievementID {
+	upgraded,
+	goodCurves,
+	perfectCurves,
+	asteroids
+}
