@@ -18,12 +18,12 @@ public class DotController : MonoBehaviour {
 
 	public void Hide(float duration){
 		// Cancels earlier fades so a quick hide/show pair cannot leave the dot at the old alpha.
-		LeanTween.cancel(gameObject);
+		LeanTween.cancel(spriteRenderer.gameObject);
 		LeanTween.alpha(spriteRenderer.gameObject, 0f, duration);
 	}
 
 	public void Show(float duration){
-		LeanTween.cancel(gameObject);
+		LeanTween.cancel(spriteRenderer.gameObject);
 		LeanTween.alpha(spriteRenderer.gameObject, 1f, duration);
 		// Scale is reset on show, so a dot shrunk elsewhere reappears at full size.
 		transform.localScale = Vector3.one;
