@@ -95,6 +95,7 @@ public class JobTests {
 		Start();
 		Run("click ToPreplay");
 		Assert.Equal(GameState.playing, GameController.gameState);
+		Assert.Equal(2f, GameController.i.gameSpeed);
 	}
 
 	[Fact]

@@ -156,7 +156,7 @@ namespace UnityEngine {
 		internal N.Quaternion localRotation = N.Quaternion.Identity;
 		readonly List<Transform> children = new List<Transform>();
 
-		public Transform parent { get; private set; }
+		internal Transform parent { get; private set; }
 		public int childCount => children.Count;
 
 		N.Quaternion rotation => parent == null ? localRotation : parent.rotation * localRotation;
