@@ -254,8 +254,11 @@ namespace UnityEngine {
 		/// active in their hierarchy and not yet awake; nothing wakes before the first frame.
 		/// </summary>
 		internal static void Wake(GameObject root){
+			if (!running){
+				return;
+			}
 			foreach (MonoBehaviour behaviour in Behaviours()){
-				if (running && !behaviour.awoken && behaviour.gameObject.activeInHierarchy && (root == null || behaviour.transform.IsUnder(root.transform))){
+				if (!behaviour.awoken && behaviour.gameObject.activeInHierarchy && (root == null || behaviour.transform.IsUnder(root.transform))){
 					behaviour.awoken = true;
 					behaviour.Call("Awake");
 				}
