@@ -190,9 +190,8 @@ public class GameController : MonoBehaviour {
 				if (Advertisement.IsReady()){
 					Advertisement.Show();
 					Debug.Log("Showing ad!");
-					// The reset is not saved here; the stored "psla" keeps the old count until the
-					// next counted game.
 					playsSinceLastAd = 0;
+					PlayerPrefs.SetInt("psla", playsSinceLastAd);
 				} else {
 					Debug.Log("Ads not ready");
 				}

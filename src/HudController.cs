@@ -346,6 +346,7 @@ public class HudController : MonoBehaviour {
 			GameController.usedCreditDoubler = true;
 			// Resets the interstitial ad counter, since an ad was just shown.
 			GameController.i.playsSinceLastAd = 1;
+			PlayerPrefs.SetInt ("psla", GameController.i.playsSinceLastAd);
 			Debug.Log("Watched ad to double credits, received another " + GameController.i.currentScore + " credits.");
 		} else {
 			Debug.Log ("PEKLER-LOG: Ads not ready");

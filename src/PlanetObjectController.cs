@@ -13,12 +13,12 @@ public class PlanetObjectController : MonoBehaviour {
 	void Start () {
 		containerPlanet = PlanetController.i.transform;
 		explosionDirection = BulletController.i.GetForwardDirection ();
-		// Launched along the meteoroid's direction, then pulled back toward the planet each frame,
-		// so debris falls back in.
+		// Launched along the meteoroid's direction, then pulled back toward the planet each physics
+		// step, so debris falls back in.
 		rigidbody.AddForce (explosionDirection * 200);
 	}
 
-	void Update () {
+	void FixedUpdate () {
 		rigidbody.AddForce ((containerPlanet.position - transform.position).normalized * 10);
 	}
 

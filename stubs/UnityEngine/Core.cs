@@ -266,7 +266,7 @@ namespace UnityEngine {
 		}
 
 		/// <summary>
-		/// One frame of Time.deltaTime game seconds.
+		/// One frame of Time.deltaTime game seconds, which is also one physics step (FixedUpdate).
 		/// </summary>
 		public static void Frame(){
 			running = true;
@@ -276,6 +276,11 @@ namespace UnityEngine {
 				if (behaviour.awoken && !behaviour.started && behaviour.gameObject.activeInHierarchy){
 					behaviour.started = true;
 					behaviour.Call("Start");
+				}
+			}
+			foreach (MonoBehaviour behaviour in Behaviours()){
+				if (behaviour.started && behaviour.gameObject.activeInHierarchy){
+					behaviour.Call("FixedUpdate");
 				}
 			}
 			foreach (MonoBehaviour behaviour in Behaviours()){
