@@ -9,7 +9,7 @@ public class GameController : MonoBehaviour {
 	public static GameState gameState;
 	public static int tutorialStep;
 	public static bool tutorialActive = true;
-	public static int topscope;
+	public static int topscore;
 	public static int credits;
 	public static bool usedCreditDoubler;
 
@@ -52,8 +52,7 @@ public class GameController : MonoBehaviour {
 
 		i = this;
 
-		// Read from key "topscore" although the field is named topscope.
-		topscope = PlayerPrefs.GetInt("topscore", 0);
+		topscore = PlayerPrefs.GetInt("topscore", 0);
 		credits = PlayerPrefs.GetInt("credits", 0);
 		playsSinceLastAd = PlayerPrefs.GetInt("psla", 0);
 
@@ -249,9 +248,9 @@ public class GameController : MonoBehaviour {
 	}
 
 	void CheckScores(){
-		if (currentScore > topscope){
-			topscope = currentScore;
-			PlayerPrefs.SetInt("topscore", topscope);
+		if (currentScore > topscore){
+			topscore = currentScore;
+			PlayerPrefs.SetInt("topscore", topscore);
 			Debug.Log("PEKLER-LOG: A new highscore was reached!");
 		}
 

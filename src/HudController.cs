@@ -70,7 +70,7 @@ public class HudController : MonoBehaviour {
 		GameController.gameState = GameState.menu;
 		// Turns beginner mode off automatically, once per install, after the best score passes
 		// 100; the "autoHelpline" flag stops it firing again.
-		if (PlayerPrefs.GetString ("autoHelpline", "N") == "N" && GameController.topscope > 100 && GameController.i.useHelpLine) {
+		if (PlayerPrefs.GetString ("autoHelpline", "N") == "N" && GameController.topscore > 100 && GameController.i.useHelpLine) {
 			OnClickHelpLine ();
 			PlayerPrefs.SetString ("autoHelpline", "Y");
 		}
@@ -147,7 +147,7 @@ public class HudController : MonoBehaviour {
 			case GameState.menu :
 				imageTimer.fillAmount = 0f;
 				textHeader.text = "KEPLER!";
-				textSubheader.text = "BEST: " + GameController.topscope;
+				textSubheader.text = "BEST: " + GameController.topscore;
 				if (Input.GetKeyDown (KeyCode.Escape)) {
 					Application.Quit();
 				}
