@@ -385,10 +385,10 @@ public static class LeanTweenAddons {
 	/// 0.0375; iterations 5 gives six moves, and the object is left at the last small offset, not
 	/// zero.
 	/// </summary>
-	public static void Shake(GameObject gameObject, float strenght, float duration, int iterations){
-		LeanTween.moveLocalX(gameObject, strenght, duration).setEase(LeanTweenType.easeInOutSine).setOnComplete((object obj)=>{
+	public static void Shake(GameObject gameObject, float strength, float duration, int iterations){
+		LeanTween.moveLocalX(gameObject, strength, duration).setEase(LeanTweenType.easeInOutSine).setOnComplete((object obj)=>{
 			if(iterations > 0){
-				Shake(gameObject, (strenght / 2f) * -1f, duration, iterations - 1);
+				Shake(gameObject, (strength / 2f) * -1f, duration, iterations - 1);
 			}
 		});
 	}
