@@ -71,7 +71,7 @@ public class BulletController : MonoBehaviour {
 			// Dot i sits at i/numberOfDots along the same path as the bullet, so with 10 dots the
 			// last is at 0.9, never at ship A.
 			for (int i=0; i<numberOfDots; i++){
-				float percentage = (float)i/(float)numberOfDots;
+				float percentage = (float)i/numberOfDots;
 				dotControllers[i].SetRotation(Utils.EasingUtils.easeInOutSine(-80, 80, percentage, false), Utils.EasingUtils.easeInOutSine(rotB, rotA, percentage, false));
 			}
 		}

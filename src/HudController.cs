@@ -287,7 +287,7 @@ public class HudController : MonoBehaviour {
 	public void UpdateCredits() {
 		textCredits.transform.localScale = Vector3.one;
 		LeanTween.scale(textCredits.gameObject, Vector3.one * 0.5f, 2f).setEase(LeanTweenType.easeOutSine);
-		LeanTween.value(gameObject, (float)displayCredits, (float)GameController.credits, 2f).setOnUpdate((float credits)=>{
+		LeanTween.value(gameObject, displayCredits, GameController.credits, 2f).setOnUpdate((float credits)=>{
 			textCredits.text = Mathf.Round(credits).ToString ();
 		}).setEase(LeanTweenType.easeOutSine);
 		displayCredits = GameController.credits;

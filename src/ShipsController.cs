@@ -129,7 +129,7 @@ public class ShipsController : MonoBehaviour {
 
 				if (fingerIdA == Input.GetTouch (i).fingerId) {
 
-					fingerPositionA = (float)Input.GetTouch (i).position.y / (float)Screen.height;
+					fingerPositionA = Input.GetTouch (i).position.y / Screen.height;
 					found = true;
 
 				}
@@ -166,7 +166,7 @@ public class ShipsController : MonoBehaviour {
 
 				if (fingerIdB == Input.GetTouch (i).fingerId) {
 
-					fingerPositionB = (float)Input.GetTouch (i).position.y / (float)Screen.height;
+					fingerPositionB = Input.GetTouch (i).position.y / Screen.height;
 					found = true;
 
 				}
