@@ -15,7 +15,7 @@ namespace Evmelin.Shaders
 
         public bool testMode;
         public float secondsPerMotion;
-        public UnityEngine.GameObject meshPlanet;
+        public GameObject meshPlanet;
         public List<GradientSetup> gradientSetups;
 
         Renderer planetRenderer;
@@ -88,7 +88,7 @@ namespace Evmelin.Shaders
             planetRenderer.material.SetColor("_Color", currentPlanetColor);
             // One full 360 degree turn every secondsPerMotion seconds; zero here would divide by
             // zero.
-            transform.localEulerAngles += new UnityEngine.Vector3(0, 0, UnityEngine.Time.deltaTime / secondsPerMotion * 360f);
+            transform.localEulerAngles += new Vector3(0, 0, Time.deltaTime / secondsPerMotion * 360f);
         }
     }
 }
