@@ -91,8 +91,7 @@ public class AudioController : MonoBehaviour {
 	}
 
 	public static void StopAllFades(){
-		AudioController me = AudioController._instance;
-		LeanTween.cancel(me.gameObject);
+		LeanTween.cancel(_instance.gameObject);
 	}
 
 	/// <summary>

@@ -160,7 +160,7 @@ public class HudController : MonoBehaviour {
 				// starts only when both halves are touched in the same frame.
 				bool left = false, right = false;
 				for(int i = 0; i < Input.touchCount; i++) {
-					if(new Vector2(Input.GetTouch(i).position.x / Screen.width,Input.GetTouch(i).position.y / Screen.height).x < 0.5f) {
+					if(Input.GetTouch(i).position.x / Screen.width < 0.5f) {
 						left = true;
 					}else{
 						right = true;

@@ -36,11 +36,10 @@ namespace Evmelin.Shaders
         {
             // Test mode always starts from the first setup; gradientSetups must not be empty or
             // indexing throws.
-            int index = testMode ? 0 : UnityEngine.Random.Range(0, gradientSetups.Count);
-            currentSetupIndex = index;
-            currentTopColor = gradientSetups[index].topColor;
-            currentBottomColor = gradientSetups[index].bottomColor;
-            currentPlanetColor = gradientSetups[index].planetColor;
+            currentSetupIndex = testMode ? 0 : UnityEngine.Random.Range(0, gradientSetups.Count);
+            currentTopColor = gradientSetups[currentSetupIndex].topColor;
+            currentBottomColor = gradientSetups[currentSetupIndex].bottomColor;
+            currentPlanetColor = gradientSetups[currentSetupIndex].planetColor;
             TweenColors();
         }
 
