@@ -10,7 +10,7 @@ public class ShipsController : MonoBehaviour {
 	private float shipStateA;
 	private float shipStateB;
 
-	private float stepAnyTimer;
+	private float tutorialStepTimer;
 
 	// touches
 	private float fingerPositionA;
@@ -69,17 +69,17 @@ public class ShipsController : MonoBehaviour {
 			if (GameController.tutorialActive) {
 
 				if(GameController.tutorialStep == 4) {
-					stepAnyTimer += Time.deltaTime;
-					if(stepAnyTimer > 10f){
+					tutorialStepTimer += Time.deltaTime;
+					if(tutorialStepTimer > 10f){
 						// The timer is reset only between steps 4 and 5, since step 5 is left once
 						// and the timer is not read again.
-						stepAnyTimer = 0f;
+						tutorialStepTimer = 0f;
 						GameController.tutorialStep = 5;
 					}
 				}
 				else if(GameController.tutorialStep == 5) {
-					stepAnyTimer += Time.deltaTime;
-					if(stepAnyTimer > 10f){
+					tutorialStepTimer += Time.deltaTime;
+					if(tutorialStepTimer > 10f){
 						GameController.i.targets.containerPickups.SetActive(true);
 						GameController.tutorialStep = 6;
 					}
