@@ -8,14 +8,14 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// One test a job, through the example's scene as a user drives it; each starts from a fresh scene,
-/// statics and prefs.
+/// One test for each thing the game does, through the example's scene as a user drives it; each
+/// starts from a fresh scene, statics and prefs.
 /// </summary>
-public class JobTests {
+public class GameTests {
 
 	readonly StringWriter log = new StringWriter();
 
-	public JobTests(){
+	public GameTests(){
 		Host.Reset();
 		GameController.gameState = GameState.menu;
 		GameController.tutorialStep = 0;
