@@ -278,14 +278,11 @@ namespace UnityEngine {
 					behaviour.Call("Start");
 				}
 			}
-			foreach (MonoBehaviour behaviour in Behaviours()){
-				if (behaviour.started && behaviour.gameObject.activeInHierarchy){
-					behaviour.Call("FixedUpdate");
-				}
-			}
-			foreach (MonoBehaviour behaviour in Behaviours()){
-				if (behaviour.started && behaviour.gameObject.activeInHierarchy){
-					behaviour.Call("Update");
+			foreach (string message in new[] { "FixedUpdate", "Update" }){
+				foreach (MonoBehaviour behaviour in Behaviours()){
+					if (behaviour.started && behaviour.gameObject.activeInHierarchy){
+						behaviour.Call(message);
+					}
 				}
 			}
 			foreach ((IEnumerator routine, double due) entry in routines.ToArray()){
